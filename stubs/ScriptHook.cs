@@ -34,8 +34,8 @@ namespace GTA
     {
         /// <summary>The player's ped and every vehicle.</summary>
         public static readonly List<Entity> Entities = new List<Entity>();
-        public static int MaxWantedLevel = 5;
-        public static string Weather = "Clear";
+        public static int MaxWantedLevel;
+        public static string Weather;
 
         public static IEnumerable<Vehicle> Vehicles => Entities.OfType<Vehicle>();
 
