@@ -307,7 +307,11 @@ public class YourMenu : GTA.Script
     {
         Model vehicleModel = new Model(vehicleHash);
         vehicleModel.Request(500); // Timeout in milliseconds, wait up to 500ms for the model to load
-        while (!vehicleModel.IsLoaded) Script.Wait(100);
+        if (!vehicleModel.IsLoaded)
+        {
+            Screen.ShowSubtitle($"Could not load {vehicleModel.ToString()}", 2500);
+            return;
+        }
         // The vehicle is placed at the player's own position.
         Vehicle vehicle = World.CreateVehicle(vehicleModel, Game.Player.Character.Position);
         Screen.ShowSubtitle($"Spawned {vehicleModel.ToString()}", 2500);

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using GTA.Math;
 
@@ -13,8 +12,6 @@ namespace GTA
     {
         public event KeyEventHandler KeyDown;
         public event EventHandler Tick;
-
-        public static void Wait(int ms) => Thread.Sleep(ms);
 
         internal void RaiseKeyDown(Keys key) => KeyDown?.Invoke(this, new KeyEventArgs(key));
         internal void RaiseTick() => Tick?.Invoke(this, EventArgs.Empty);
@@ -162,7 +159,8 @@ namespace GTA
             _name = name;
         }
 
-        public bool IsInCdImage => Enum.TryParse(_name, true, out VehicleHash _);
+        /// <summary>Every VehicleHash model but Deluxo, which this game version's files lack.</summary>
+        public bool IsInCdImage => Enum.TryParse(_name, true, out VehicleHash hash) && hash != VehicleHash.Deluxo;
         public bool IsValid => IsInCdImage;
         public bool IsLoaded { get; private set; }
 
@@ -187,7 +185,7 @@ namespace GTA
 
     public enum VehicleHash
     {
-        Blista, Panto, Adder, Zentorno, Elegy, Bati, Police, Buzzard,
+        Blista, Panto, Adder, Zentorno, Elegy, Bati, Police, Buzzard, Deluxo,
     }
 
     public enum WeaponHash
@@ -231,6 +229,7 @@ namespace GTA.Native
             [VehicleHash.Adder] = VehicleClass.Super, [VehicleHash.Zentorno] = VehicleClass.Super,
             [VehicleHash.Elegy] = VehicleClass.Sports, [VehicleHash.Bati] = VehicleClass.Motorcycles,
             [VehicleHash.Police] = VehicleClass.Emergency, [VehicleHash.Buzzard] = VehicleClass.Helicopters,
+            [VehicleHash.Deluxo] = VehicleClass.SportsClassics,
         };
 
         public static void Call(Hash hash, params object[] arguments) => Call<object>(hash, arguments);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using GTA;
 using Xunit;
 
@@ -156,6 +157,11 @@ public class YourMenuTests
         Vehicle spawned = World.Vehicles.Last();
         Assert.Equal("Zentorno", spawned.Model.ToString());
         Assert.Equal((1f, 2f, 3f), (spawned.Position.X, spawned.Position.Y, spawned.Position.Z));
+        // Deluxo, in SportsClassics, is a model that this game version can't load.
+        Task<string> missing = Task.Run(() => Press("Back Up Up Enter Enter"));
+        Assert.True(missing.Wait(5000));
+        Assert.Contains("Subtitle: Could not load Deluxo", missing.Result);
+        Assert.Equal(2, World.Vehicles.Count());
     }
 
     [Fact]
