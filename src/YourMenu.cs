@@ -445,7 +445,7 @@ public class YourMenu : GTA.Script
         {
             // A mod kit must be set on the vehicle before mods can be applied to it.
             Function.Call(Hash.SET_VEHICLE_MOD_KIT, _playerVehicle.Handle, 0);
-            Function.Call(Hash.TOGGLE_VEHICLE_MOD, _playerVehicle.Handle, 16, 4, true);
+            Function.Call(Hash.SET_VEHICLE_MOD, _playerVehicle.Handle, 16, 4, false);
             Screen.ShowSubtitle("Vehicle performance upgraded!", 2500);
         }
         else

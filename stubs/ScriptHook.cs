@@ -218,7 +218,7 @@ namespace GTA.Native
 {
     public enum Hash
     {
-        SET_WEATHER_TYPE_NOW, SET_MAX_WANTED_LEVEL, GET_VEHICLE_CLASS_FROM_NAME, SET_VEHICLE_MOD_KIT, TOGGLE_VEHICLE_MOD,
+        SET_WEATHER_TYPE_NOW, SET_MAX_WANTED_LEVEL, GET_VEHICLE_CLASS_FROM_NAME, SET_VEHICLE_MOD_KIT, SET_VEHICLE_MOD,
     }
 
     public static class Function
@@ -249,19 +249,11 @@ namespace GTA.Native
                 case Hash.SET_VEHICLE_MOD_KIT:
                     VehicleOf(arguments[0]).ModKit = (int)arguments[1];
                     break;
-                case Hash.TOGGLE_VEHICLE_MOD:
+                case Hash.SET_VEHICLE_MOD:
                     Vehicle vehicle = VehicleOf(arguments[0]);
-                    if (vehicle.ModKit < 0)
-                    {
-                        break;
-                    }
-                    if ((bool)arguments[3])
+                    if (vehicle.ModKit >= 0)
                     {
                         vehicle.Mods[(int)arguments[1]] = (int)arguments[2];
-                    }
-                    else
-                    {
-                        vehicle.Mods.Remove((int)arguments[1]);
                     }
                     break;
             }
