@@ -186,8 +186,8 @@ public class YourMenu : GTA.Script
     }
     private void ChangeWeather(Weather weather)
     {
-        // The native receives the weather name as text, taken from the enum member name.
-        Function.Call(Hash.SET_WEATHER_TYPE_NOW, weather.ToString());
+        // The script hook passes the game's weather name, which differs from some enum member names.
+        World.Weather = weather;
         Screen.ShowSubtitle("Weather set to " + weather.ToString(), 2500);
     }
 

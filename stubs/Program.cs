@@ -36,7 +36,7 @@ namespace GTA
             _scripts.Clear();
             World.Entities.Clear();
             World.MaxWantedLevel = 5;
-            World.Weather = "Clear";
+            World.Weather = Weather.Clear;
             var ped = new Ped();
             World.Entities.Add(ped);
             ped.Weapons.Give(WeaponHash.Pistol, 12, true, true);
@@ -97,7 +97,7 @@ namespace GTA
             Console.WriteLine(weapon == null ? "Unarmed" : $"Weapon {weapon.LocalizedName} {weapon.Ammo}/{weapon.MaxAmmo}, infinite clip {weapon.InfiniteAmmoClip}; held: {string.Join(", ", ped.Weapons.Held.Keys)}");
             Console.WriteLine(vehicle == null ? "On foot" : $"In {Describe(vehicle)}, can be visibly damaged {vehicle.CanBeVisiblyDamaged}, tires can burst {vehicle.CanTiresBurst}, mod kit {vehicle.ModKit}, mods [{string.Join(", ", vehicle.Mods.Select(m => $"{m.Key}: {m.Value}"))}]");
             Console.WriteLine($"Vehicles: {string.Join("; ", World.Vehicles.Select(Describe))}");
-            Console.WriteLine($"Weather {World.Weather}");
+            Console.WriteLine($"Weather {World.WeatherName}");
         }
 
         private static string Describe(Vehicle vehicle) => $"{vehicle.Model} #{vehicle.Handle} at {vehicle.Position} health {vehicle.Health}";

@@ -31,8 +31,16 @@ namespace GTA
     {
         /// <summary>The player's ped and every vehicle.</summary>
         public static readonly List<Entity> Entities = new List<Entity>();
+        /// <summary>The game's weather names, in the order of the Weather enum.</summary>
+        private static readonly string[] WeatherNames = { "EXTRASUNNY", "CLEAR", "CLOUDS", "SMOG", "FOGGY", "OVERCAST", "RAIN", "THUNDER", "CLEARING", "NEUTRAL", "SNOW", "BLIZZARD", "SNOWLIGHT", "XMAS", "HALLOWEEN" };
         public static int MaxWantedLevel;
-        public static string Weather;
+        /// <summary>The game's name of the weather now.</summary>
+        public static string WeatherName;
+
+        public static Weather Weather
+        {
+            set => WeatherName = WeatherNames[(int)value];
+        }
 
         public static IEnumerable<Vehicle> Vehicles => Entities.OfType<Vehicle>();
 
@@ -218,7 +226,7 @@ namespace GTA.Native
 {
     public enum Hash
     {
-        SET_WEATHER_TYPE_NOW, SET_MAX_WANTED_LEVEL, GET_VEHICLE_CLASS_FROM_NAME, SET_VEHICLE_MOD_KIT, SET_VEHICLE_MOD,
+        SET_MAX_WANTED_LEVEL, GET_VEHICLE_CLASS_FROM_NAME, SET_VEHICLE_MOD_KIT, SET_VEHICLE_MOD,
     }
 
     public static class Function
@@ -238,9 +246,6 @@ namespace GTA.Native
         {
             switch (hash)
             {
-                case Hash.SET_WEATHER_TYPE_NOW:
-                    World.Weather = (string)arguments[0];
-                    break;
                 case Hash.SET_MAX_WANTED_LEVEL:
                     World.MaxWantedLevel = (int)arguments[0];
                     break;

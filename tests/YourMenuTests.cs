@@ -167,8 +167,8 @@ public class YourMenuTests
     [Fact]
     public void WeatherItemSetsTheWeather()
     {
-        Run("F5 Up Enter Down Down Enter");
-        Assert.Equal(Weather.Clouds.ToString(), World.Weather);
+        Run("F5 Up Enter Down Down Down Down Down Down Enter");
+        Assert.Equal("RAIN", World.WeatherName);
     }
 
     [Fact]
