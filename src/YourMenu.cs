@@ -94,7 +94,7 @@ public class YourMenu : GTA.Script
         // Faster Speed
         UIMenuCheckboxItem fasterSpeedItem = new UIMenuCheckboxItem("Faster speed", false, "Makes you go faster");
         playerMenu.AddItem(fasterSpeedItem);
-        fasterSpeedItem.Activated += (sender, item) => Game.Player.Character.Speed = 2.0f;
+        fasterSpeedItem.CheckboxEvent += (item, checkedState) => Function.Call(Hash.SET_RUN_SPRINT_MULTIPLIER_FOR_PLAYER, Game.Player, checkedState ? 1.49f : 1.0f);
 
         // Give All Weapons item
         UIMenuItem giveAllWeaponsItem = new UIMenuItem("Give All Weapons", "Receive all weapons in the game.");

@@ -96,6 +96,8 @@ namespace NativeUI
                 checkbox.Checked = !checkbox.Checked;
                 OnCheckboxChange?.Invoke(this, checkbox, checkbox.Checked);
                 checkbox.RaiseCheckboxEvent();
+                // A checkbox raises no Activated.
+                return;
             }
             item.RaiseActivated(this);
             if (item.SubMenu != null)

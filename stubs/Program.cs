@@ -40,7 +40,7 @@ namespace GTA
             var ped = new Ped();
             World.Entities.Add(ped);
             ped.Weapons.Give(WeaponHash.Pistol, 12, true, true);
-            Game.Player = new Player { Character = ped, WantedLevel = 2 };
+            Game.Player = new Player { Character = ped, WantedLevel = 2, RunSprintMultiplier = 1 };
             World.CreateVehicle(new Model(VehicleHash.Blista), new Vector3(0, 4, 0)).Health = 300;
         }
 
@@ -93,7 +93,7 @@ namespace GTA
             Ped ped = player.Character;
             Weapon weapon = ped.Weapons.Current;
             Vehicle vehicle = ped.CurrentVehicle;
-            Console.WriteLine($"Player at {ped.Position} heading {ped.Heading}, money ${player.Money}, wanted {player.WantedLevel} of max {World.MaxWantedLevel}, invincible {ped.IsInvincible}, speed {ped.Speed}");
+            Console.WriteLine($"Player at {ped.Position} heading {ped.Heading}, money ${player.Money}, wanted {player.WantedLevel} of max {World.MaxWantedLevel}, invincible {ped.IsInvincible}, run and sprint x{player.RunSprintMultiplier}");
             Console.WriteLine(weapon == null ? "Unarmed" : $"Weapon {weapon.LocalizedName} {weapon.Ammo}/{weapon.MaxAmmo}, infinite clip {weapon.InfiniteAmmoClip}; held: {string.Join(", ", ped.Weapons.Held.Keys)}");
             Console.WriteLine(vehicle == null ? "On foot" : $"In {Describe(vehicle)}, can be visibly damaged {vehicle.CanBeVisiblyDamaged}, tires can burst {vehicle.CanTiresBurst}, mod kit {vehicle.ModKit}, mods [{string.Join(", ", vehicle.Mods.Select(m => $"{m.Key}: {m.Value}"))}]");
             Console.WriteLine($"Vehicles: {string.Join("; ", World.Vehicles.Select(Describe))}");

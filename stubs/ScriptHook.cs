@@ -58,6 +58,7 @@ namespace GTA
 
         public Ped Character { get; internal set; }
         public int Money { get; set; }
+        internal float RunSprintMultiplier { get; set; }
         public int WantedLevel
         {
             get => _wantedLevel;
@@ -81,7 +82,6 @@ namespace GTA
     public class Ped : Entity
     {
         public bool IsInvincible { get; set; }
-        public float Speed { get; set; }
         public WeaponCollection Weapons { get; } = new WeaponCollection();
         public Vehicle CurrentVehicle { get; internal set; }
     }
@@ -227,6 +227,7 @@ namespace GTA.Native
     public enum Hash
     {
         SET_MAX_WANTED_LEVEL, GET_VEHICLE_CLASS_FROM_NAME, SET_VEHICLE_MOD_KIT, SET_VEHICLE_MOD,
+        SET_RUN_SPRINT_MULTIPLIER_FOR_PLAYER,
     }
 
     public static class Function
@@ -253,6 +254,9 @@ namespace GTA.Native
                     return (T)(object)(int)Classes[(VehicleHash)arguments[0]];
                 case Hash.SET_VEHICLE_MOD_KIT:
                     VehicleOf(arguments[0]).ModKit = (int)arguments[1];
+                    break;
+                case Hash.SET_RUN_SPRINT_MULTIPLIER_FOR_PLAYER:
+                    ((Player)arguments[0]).RunSprintMultiplier = (float)arguments[1];
                     break;
                 case Hash.SET_VEHICLE_MOD:
                     Vehicle vehicle = VehicleOf(arguments[0]);

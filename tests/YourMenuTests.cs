@@ -61,10 +61,12 @@ public class YourMenuTests
     }
 
     [Fact]
-    public void FasterSpeedSetsSpeedTwo()
+    public void FasterSpeedFollowsItsCheckbox()
     {
         Run("F5 Down Down Enter Down Down Enter");
-        Assert.Equal(2f, Player.Speed);
+        Assert.Equal(1.49f, Game.Player.RunSprintMultiplier);
+        Press("Enter");
+        Assert.Equal(1f, Game.Player.RunSprintMultiplier);
     }
 
     [Fact]
