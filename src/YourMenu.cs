@@ -250,12 +250,16 @@ public class YourMenu : GTA.Script
 
     }
 
+    private bool _neverWantedEnabled = false;
+
     private void ToggleNeverWanted()
     {
+        _neverWantedEnabled = !_neverWantedEnabled;
         Game.Player.WantedLevel = 0;
         // Clears the current level, then caps the maximum at 0 so no new level can be gained.
-        Function.Call(Hash.SET_MAX_WANTED_LEVEL, 0);
-        Screen.ShowSubtitle("You are now never wanted!", 2500);
+        // Turning it off restores the game's maximum of 5.
+        Function.Call(Hash.SET_MAX_WANTED_LEVEL, _neverWantedEnabled ? 0 : 5);
+        Screen.ShowSubtitle(_neverWantedEnabled ? "You are now never wanted!" : "You can be wanted again!", 2500);
     }
 
     private void RemoveWantedLevel()
