@@ -77,11 +77,11 @@ public class YourMenu : GTA.Script
         playerMenu.AddItem(_godmodeItem);
         // This event fires for every checkbox in the sub-menu, so the handler reacts only to the
         // godmode item.
-        playerMenu.OnCheckboxChange += (sender, item, checked_) =>
+        playerMenu.OnCheckboxChange += (sender, item, checkedState) =>
         {
             if (item == _godmodeItem)
             {
-                godmodeEnabled = checked_;
+                godmodeEnabled = checkedState;
                 ToggleGodmode(godmodeEnabled);
             }
         };
