@@ -188,7 +188,7 @@ public class YourMenu : GTA.Script
     {
         // The script hook passes the game's weather name, which differs from some enum member names.
         World.Weather = weather;
-        Screen.ShowSubtitle("Weather set to " + weather.ToString(), 2500);
+        Screen.ShowSubtitle("Weather set to " + weather, 2500);
     }
 
 
@@ -281,7 +281,7 @@ public class YourMenu : GTA.Script
 
             foreach (VehicleHash vehicleHash in GetVehicleModelsInClass(vehicleClass))
             {
-                UIMenuItem vehicleItem = new UIMenuItem(vehicleHash.ToString(), $"Spawn a {vehicleHash.ToString()}");
+                UIMenuItem vehicleItem = new UIMenuItem(vehicleHash.ToString(), $"Spawn a {vehicleHash}");
                 classMenu.AddItem(vehicleItem);
                 vehicleItem.Activated += (sender, item) => SpawnVehicle(vehicleHash);
             }
@@ -313,12 +313,12 @@ public class YourMenu : GTA.Script
         vehicleModel.Request(500); // Timeout in milliseconds, wait up to 500ms for the model to load
         if (!vehicleModel.IsLoaded)
         {
-            Screen.ShowSubtitle($"Could not load {vehicleModel.ToString()}", 2500);
+            Screen.ShowSubtitle($"Could not load {vehicleModel}", 2500);
             return;
         }
         // The vehicle is placed at the player's own position.
         Vehicle vehicle = World.CreateVehicle(vehicleModel, Game.Player.Character.Position);
-        Screen.ShowSubtitle($"Spawned {vehicleModel.ToString()}", 2500);
+        Screen.ShowSubtitle($"Spawned {vehicleModel}", 2500);
     }
 
     private void onKeyDown(object sender, KeyEventArgs e)
