@@ -174,8 +174,7 @@ public class YourMenu : GTA.Script
     private void CreateWeatherMenu()
     {
         _weatherMenu = _menuPool.AddSubMenu(_mainMenu, "Weather");
-        var weatherOptions = Enum.GetNames(typeof(Weather));
-        foreach (var weatherName in weatherOptions)
+        foreach (var weatherName in Enum.GetNames(typeof(Weather)))
         {
             UIMenuItem weatherItem = new UIMenuItem(weatherName, $"Set weather to {weatherName}");
             _weatherMenu.AddItem(weatherItem);
@@ -273,8 +272,7 @@ public class YourMenu : GTA.Script
         _vehicleSpawnerMenu = _menuPool.AddSubMenu(_mainMenu, "Vehicle Spawner");
 
         // Create submenus for each vehicle class
-        var vehicleClasses = Enum.GetValues(typeof(VehicleClass));
-        foreach (VehicleClass vehicleClass in vehicleClasses)
+        foreach (VehicleClass vehicleClass in Enum.GetValues(typeof(VehicleClass)))
         {
             // A sub-menu is made for every class, even one that no model matches.
             UIMenu classMenu = _menuPool.AddSubMenu(_vehicleSpawnerMenu, vehicleClass.ToString());
@@ -317,7 +315,7 @@ public class YourMenu : GTA.Script
             return;
         }
         // The vehicle is placed at the player's own position.
-        Vehicle vehicle = World.CreateVehicle(vehicleModel, Game.Player.Character.Position);
+        World.CreateVehicle(vehicleModel, Game.Player.Character.Position);
         Screen.ShowSubtitle($"Spawned {vehicleModel}", 2500);
     }
 
@@ -403,7 +401,7 @@ public class YourMenu : GTA.Script
         if (vehicleModel.IsInCdImage && vehicleModel.IsValid)
         {
             // Create the vehicle near the player
-            Vehicle vehicle = World.CreateVehicle(vehicleModel, Game.Player.Character.Position + Game.Player.Character.ForwardVector * 5.0f, Game.Player.Character.Heading);
+            World.CreateVehicle(vehicleModel, Game.Player.Character.Position + Game.Player.Character.ForwardVector * 5.0f, Game.Player.Character.Heading);
             Screen.ShowSubtitle($"Spawned a {modelName.ToUpper()}.", 2500);
 
         }
